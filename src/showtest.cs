@@ -1,3 +1,4 @@
+using Model.Resources;
 using UnityEngine;
 using UnityEngine.UI;
 
