@@ -16,7 +16,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            Engine.live.OfType<T>().FirstOrDefault();
 
         public static void Destroy(Object obj)
         {
@@ -108,10 +108,13 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         public const float step = 1 / 16f;
 
+        /// <summary>The components of the live, active GameObjects.</summary>
+        internal static IEnumerable<Component> live => objects.Where(o => o.activeSelf).SelectMany(o => o.components);
+
         /// <summary>One frame: Start once, Update, then the due Invokes of each live behaviour.</summary>
         public static void Frame()
         {
-            foreach (Component c in objects.Where(o => o.activeSelf).SelectMany(o => o.components).ToList())
+            foreach (Component c in live.ToList())
             {
                 if (!c || !c.gameObject.activeSelf) continue;
                 if (!c.started) { c.started = true; c.Call("Start"); }
