@@ -14,6 +14,7 @@ public class SALevelLoader : SA_Singleton<SALevelLoader> {
 		Application.LoadLevel(name);
 	}
 	public void Restart() {
+		Time.timeScale = 1;
 		Application.LoadLevel(Application.loadedLevelName);
 	}
 }

@@ -98,7 +98,9 @@ public class Trabajos
         Time.timeScale = 0;
         SALevelLoader.instance.LoadLevel("Nivel 2");
         Assert.Equal(1, Time.timeScale);
+        Time.timeScale = 0;
         SALevelLoader.instance.Restart();
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal(2, Veces("Loading level Nivel 2"));
     }
 
