@@ -290,22 +290,21 @@ public class AssetLoader : Singletone<AssetLoader>
         if (posAux.esIgualA(Publicidad_version))
         {
             String urlAux = URL_publicidad;
-            // The new version is stored when the batch starts, before any of its values arrive.
-            AdManager.instance.set_version(update_version);
-            // Only the Android cells are requested. The iOS positions in the branches below match
-            // only if those cells are requested too.
-            goSheets.GetCell(urlAux, Tiempo_espera_ANDROID, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_STARTAPP_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_STARTAPP_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_NEXTAPP_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Porcentaje_ANDROID_UNITYADS_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Codigos_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Codigos_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
+            // An iOS build requests the iOS cells and any other the Android ones. The StartApp
+            // developer code is the same for both.
+            bool ios = Application.platform == RuntimePlatform.IPhonePlayer;
+            goSheets.GetCell(urlAux, ios ? Tiempo_espera_IOS : Tiempo_espera_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_ADMOB_BANNER : Porcentaje_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_ADMOB_INTERSTITIAL : Porcentaje_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_STARTAPP_BANNER : Porcentaje_ANDROID_STARTAPP_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_STARTAPP_INTERSTITIAL : Porcentaje_ANDROID_STARTAPP_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_NEXTAPP_INTERSTITIAL : Porcentaje_ANDROID_NEXTAPP_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_UNITYADS_INTERSTITIAL : Porcentaje_ANDROID_UNITYADS_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Codigos_IOS_ADMOB_BANNER : Codigos_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Codigos_IOS_ADMOB_INTERSTITIAL : Codigos_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
             goSheets.GetCell(urlAux, Codigos_STARTAPP_DEVELOPER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Codigos_STARTAPP_ANDROID, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Codigos_UNITYADS_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Codigos_STARTAPP_IOS : Codigos_STARTAPP_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(urlAux, ios ? Codigos_UNITYADS_IOS : Codigos_UNITYADS_ANDROID, OnDownloadPublicidad);
         }
         else
         {
@@ -366,8 +365,11 @@ public class AssetLoader : Singletone<AssetLoader>
         // 13 is the version cell plus the twelve cells requested above. Adding or removing a
         // request means changing this number. A reply that never arrives leaves the game on this
         // screen. Testing for equality makes the finish run once, even if extra replies arrive.
+        // The new version is stored only now, so that a batch left unfinished is downloaded again
+        // at the next start.
         if (contadorFaseDownload == 13)
         {
+            AdManager.instance.set_version(update_version);
             faseFinished();
         }
     }

@@ -154,9 +154,13 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
+    public enum RuntimePlatform { Android, IPhonePlayer }
+
     public static class Application
     {
         public static string loadedLevelName { get; internal set; }
+        /// <summary>The device the game runs on: Android, unless a test sets it.</summary>
+        public static RuntimePlatform platform = RuntimePlatform.Android;
 
         public static void LoadLevel(string name)
         {

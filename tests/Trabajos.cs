@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,7 +19,34 @@ public class Trabajos
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
+        Application.platform = RuntimePlatform.Android;
         Console.SetOut(salida);
+    }
+
+    // Serves the sheet for the first three reads and fails every later one, as a connection lost
+    // in the middle of the download.
+    static HttpListener HojaQueFallaTrasTresLecturas(out string url)
+    {
+        TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+        libre.Start();
+        url = "http://localhost:" + ((IPEndPoint)libre.LocalEndpoint).Port + "/";
+        libre.Stop();
+        HttpListener servidor = new HttpListener();
+        servidor.Prefixes.Add(url);
+        servidor.Start();
+        byte[] tsv = File.ReadAllBytes("publicidad.tsv");
+        Task.Run(() =>
+        {
+            for (int lectura = 1; ; lectura++)
+            {
+                HttpListenerContext peticion = servidor.GetContext();
+                peticion.Response.StatusCode = lectura <= 3 ? 200 : 500;
+                if (lectura <= 3)
+                    peticion.Response.OutputStream.Write(tsv);
+                peticion.Response.Close();
+            }
+        });
+        return servidor;
     }
 
     static GameObject Arrancar(string url, bool pro = false)
@@ -31,6 +61,11 @@ public class Trabajos
     [Fact]
     public void Arranque_con_hoja_nueva_guarda_version_y_ajustes_y_carga_la_escena()
     {
+        using (HojaQueFallaTrasTresLecturas(out string url))
+            Arrancar(url);
+        Assert.Equal(0, PlayerPrefs.GetInt("VERSION"));
+        Engine.Reset();
+
         Arrancar(hoja);
         var ajustes = typeof(AdManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
             .Where(c => c.FieldType == typeof(int) || c.FieldType == typeof(string));
@@ -39,6 +74,13 @@ public class Trabajos
         Assert.All(ajustes, c => Assert.Equal(c.GetValue(AdManager.instance).ToString(), PlayerPrefs.GetString(c.Name)));
         Assert.Equal("Starting the game...", AssetLoader.instance.GetComponent<Text>().text);
         Assert.Equal("Menu", Application.loadedLevelName);
+
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        Arrancar(hoja);
+        Assert.Equal("3|45|0|20|100|50|10|20|ca-app-pub-0000000000000001/2000000001|ca-app-pub-0000000000000001/2000000002|100000001|200000002|1000002",
+            string.Join("|", ajustes.Select(c => c.GetValue(AdManager.instance))));
     }
 
     [Fact]
