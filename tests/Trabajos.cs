@@ -69,8 +69,8 @@ public class Trabajos
         Arrancar(hoja);
         var ajustes = typeof(AdManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
             .Where(c => c.FieldType == typeof(int) || c.FieldType == typeof(string));
-        Assert.Equal("3|30|0|20|100|50|10|20|ca-app-pub-0000000000000001/1000000001|ca-app-pub-0000000000000001/1000000002|100000001|200000001|1000001",
-            string.Join("|", ajustes.Select(c => c.GetValue(AdManager.instance))));
+        string Valores() => string.Join("|", ajustes.Select(c => c.GetValue(AdManager.instance)));
+        Assert.Equal("3|30|0|20|100|50|10|20|ca-app-pub-0000000000000001/1000000001|ca-app-pub-0000000000000001/1000000002|100000001|200000001|1000001", Valores());
         Assert.All(ajustes, c => Assert.Equal(c.GetValue(AdManager.instance).ToString(), PlayerPrefs.GetString(c.Name)));
         Assert.Equal("Starting the game...", AssetLoader.instance.GetComponent<Text>().text);
         Assert.Equal("Menu", Application.loadedLevelName);
@@ -79,8 +79,7 @@ public class Trabajos
         PlayerPrefs.DeleteAll();
         Application.platform = RuntimePlatform.IPhonePlayer;
         Arrancar(hoja);
-        Assert.Equal("3|45|0|20|100|50|10|20|ca-app-pub-0000000000000001/2000000001|ca-app-pub-0000000000000001/2000000002|100000001|200000002|1000002",
-            string.Join("|", ajustes.Select(c => c.GetValue(AdManager.instance))));
+        Assert.Equal("3|45|0|20|100|50|10|20|ca-app-pub-0000000000000001/2000000001|ca-app-pub-0000000000000001/2000000002|100000001|200000002|1000002", Valores());
     }
 
     [Fact]
