@@ -21,11 +21,11 @@ public class StartAppManager : Singletone<StartAppManager>
 
     void Awake()
     {
-        if (!Singletone<AdManager>.instance.PRO_VERSION)
+        if (!AdManager.instance.PRO_VERSION)
         {
             // A banner is created here only when the share is exactly 100. Any lower share gets no
             // banner from this component.
-            if (Singletone<AdManager>.instance.Porcentaje_StartApp_Banner == 100)
+            if (AdManager.instance.Porcentaje_StartApp_Banner == 100)
                 createBanner();   
 
             precargarAd();
@@ -34,7 +34,7 @@ public class StartAppManager : Singletone<StartAppManager>
     void Update()
     {
         // Copied every frame so that AdManager always sees the wrapper's readiness.
-        Singletone<AdManager>.instance.startapp_is_ready = StartApp.StartAppWrapper.is_ready;
+        AdManager.instance.startapp_is_ready = StartApp.StartAppWrapper.is_ready;
     }
 
     void createBanner()

@@ -1,4 +1,3 @@
-using Model.Resources;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,7 +14,7 @@ public class showtest : MonoBehaviour {
 
 	void OnPress(bool isPressed){
 		if(isPressed){
-			Singletone<AdManager>.instance.mostrar_interstitial();
+			AdManager.instance.mostrar_interstitial();
 		}	
 	}
 
