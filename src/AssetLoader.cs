@@ -1,6 +1,5 @@
 using Model.Resources;using UnityEngine;
 using UnityEngine.UI;
-using System;
 
 /// <summary>
 /// Startup loader: reads the ad settings cell by cell from a sheet through GoSheets, stores them in
@@ -289,22 +288,21 @@ public class AssetLoader : Singletone<AssetLoader>
         Posicion posAux = new Posicion(c, f);
         if (posAux.esIgualA(Publicidad_version))
         {
-            String urlAux = URL_publicidad;
             // An iOS build requests the iOS cells and any other the Android ones. The StartApp
             // developer code is the same for both.
             bool ios = Application.platform == RuntimePlatform.IPhonePlayer;
-            goSheets.GetCell(urlAux, ios ? Tiempo_espera_IOS : Tiempo_espera_ANDROID, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_ADMOB_BANNER : Porcentaje_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_ADMOB_INTERSTITIAL : Porcentaje_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_STARTAPP_BANNER : Porcentaje_ANDROID_STARTAPP_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_STARTAPP_INTERSTITIAL : Porcentaje_ANDROID_STARTAPP_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_NEXTAPP_INTERSTITIAL : Porcentaje_ANDROID_NEXTAPP_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Porcentaje_IOS_UNITYADS_INTERSTITIAL : Porcentaje_ANDROID_UNITYADS_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Codigos_IOS_ADMOB_BANNER : Codigos_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Codigos_IOS_ADMOB_INTERSTITIAL : Codigos_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, Codigos_STARTAPP_DEVELOPER, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Codigos_STARTAPP_IOS : Codigos_STARTAPP_ANDROID, OnDownloadPublicidad);
-            goSheets.GetCell(urlAux, ios ? Codigos_UNITYADS_IOS : Codigos_UNITYADS_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Tiempo_espera_IOS : Tiempo_espera_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_ADMOB_BANNER : Porcentaje_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_ADMOB_INTERSTITIAL : Porcentaje_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_STARTAPP_BANNER : Porcentaje_ANDROID_STARTAPP_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_STARTAPP_INTERSTITIAL : Porcentaje_ANDROID_STARTAPP_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_NEXTAPP_INTERSTITIAL : Porcentaje_ANDROID_NEXTAPP_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Porcentaje_IOS_UNITYADS_INTERSTITIAL : Porcentaje_ANDROID_UNITYADS_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Codigos_IOS_ADMOB_BANNER : Codigos_ANDROID_ADMOB_BANNER, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Codigos_IOS_ADMOB_INTERSTITIAL : Codigos_ANDROID_ADMOB_INTERSTITIAL, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, Codigos_STARTAPP_DEVELOPER, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Codigos_STARTAPP_IOS : Codigos_STARTAPP_ANDROID, OnDownloadPublicidad);
+            goSheets.GetCell(URL_publicidad, ios ? Codigos_UNITYADS_IOS : Codigos_UNITYADS_ANDROID, OnDownloadPublicidad);
         }
         else
         {
