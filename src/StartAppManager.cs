@@ -1,4 +1,5 @@
-using Model.Resources;using UnityEngine;
+using Model.Resources;
+using UnityEngine;
 using System.Collections;
 
 public class StartAppManager : Singletone<StartAppManager>
